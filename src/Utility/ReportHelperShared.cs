@@ -98,6 +98,9 @@ namespace Utility
         {
             public string Name;
             public string Value;
+            public ParamValue()
+            {
+            }
             public ParamValue(string name, string value)
             {
                 this.Name = name;
