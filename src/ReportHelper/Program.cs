@@ -311,7 +311,7 @@ namespace ReportHelper {
 						foreach (InternalConnectionInfo connection in rdoc.DataSourceConnections) {
 							if (connection.IntegratedSecurity) {
 								Console.WriteLine("Login with Integrated Security");
-							} else if (!string.IsNullOrEmpty(connection.UserID) && string.IsNullOrEmpty(connection.Password)) {
+							} else if (!string.IsNullOrEmpty(connection.UserID) && !string.IsNullOrEmpty(connection.Password)) {
 								Console.WriteLine(string.Format("Report contains credentials for {0}", getCredentialsString(connection.ServerName, connection.DatabaseName, connection.UserID)));
 							} else {
 								// Needs an exact, case-sensitive match on server, database and
