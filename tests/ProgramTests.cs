@@ -10,7 +10,7 @@ namespace ReportHelper.Tests {
 	/// Runs the built ReportHelper.exe under mono, as a user would, from a temp copy of its folder.
 	/// </summary>
 	public class ProgramTests : IDisposable {
-		static readonly string[] ProgramFiles = { "ReportHelper.exe", "ReportHelper.exe.config", "Utility.dll", "CrystalDecisions.dll", "Books.rpt" };
+		static readonly string[] ProgramFiles = { "ReportHelper.exe", "ReportHelper.exe.config", "Utility.dll", "CrystalDecisions.dll", "DataProtection.dll", "Books.rpt" };
 		protected readonly string Dir = Path.Combine(Path.GetTempPath(), "ReportHelper.Tests." + Guid.NewGuid().ToString("N"));
 		protected string Output;
 
@@ -19,6 +19,8 @@ namespace ReportHelper.Tests {
 			foreach (var name in ProgramFiles) {
 				File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name), Path.Combine(Dir, name));
 			}
+			// A report whose connection needs a saved login.
+			File.WriteAllText(Path.Combine(Dir, "Login.rpt"), Read("Books.rpt").Replace("UserID=\"\"", "UserID=\"Fred\"").Replace("IntegratedSecurity=\"true\"", "IntegratedSecurity=\"false\""));
 		}
 
 		public void Dispose() {
@@ -84,13 +86,50 @@ namespace ReportHelper.Tests {
 			Assert.StartsWith("Print\nBooks\n", Read("Office.prn"));
 		}
 
+		[Fact]
+		public void SavePasswordListsLoginsWithoutPasswords() {
+			Assert.Equal(0, Run("/Action=SavePassword", "/Server=localhost", "/Database=CompanyDB", "/User=Fred", "/Password=FredIsRed"));
+			Assert.Contains("Password Saved.", Output);
+			Run("/Action=SavePassword", "/Server=db2", "/Database=Sales", "/User=Ann", "/Password=AnnIsRed");
+			Run("/Action=SavePassword", "/Server=localhost", "/Database=CompanyDB", "/User=Fred", "/Password=FredIsBlue");
+			Assert.Equal(0, Run("/Action=SavePassword"));
+			var rows = Output.Split('\n').Where(l => l.StartsWith("localhost") || l.StartsWith("db2")).Select(l => string.Join(" ", l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)));
+			Assert.Equal(new[] { "localhost CompanyDB Fred", "db2 Sales Ann" }, rows);
+			Assert.DoesNotContain("IsRed", Output + Read("ReportHelper.exe.config"));
+			Assert.DoesNotContain("IsBlue", Output + Read("ReportHelper.exe.config"));
+		}
+
+		[Fact]
+		public void ClearConfigForgetsLogins() {
+			Run("/Action=SavePassword", "/Server=localhost", "/Database=CompanyDB", "/User=Fred", "/Password=FredIsRed");
+			Assert.Equal(0, Run("/Action=ClearConfig"));
+			Run("/Action=SavePassword");
+			Assert.DoesNotContain("Fred", Output);
+		}
+
+		[Fact]
+		public void ExportUsesSavedLogin() {
+			Run("/Action=SavePassword", "/Server=localhost", "/Database=CompanyDB", "/User=Fred", "/Password=FredIsRed");
+			Assert.Equal(0, Run("/Action=Export", "/Report=Login.rpt", "/ReportParams=[From:2020-01-01]", "/Output=Single.pdf"));
+			Assert.Contains("Login to 'localhost/CompanyDB' as 'Fred' (Single)", Output);
+			Run("/Action=SavePassword", "/Server=db2", "/Database=Sales", "/User=Ann", "/Password=AnnIsRed");
+			Assert.Equal(0, Run("/Action=Export", "/Report=Login.rpt", "/ReportParams=[From:2020-01-01]", "/Output=Selected.pdf"));
+			Assert.Contains("Login to 'localhost/CompanyDB' as 'Fred' (Selected)", Output);
+			Assert.True(File.Exists(Path.Combine(Dir, "Single.pdf")) && File.Exists(Path.Combine(Dir, "Selected.pdf")));
+		}
+
 		[Theory]
-		[InlineData("/Action=Fly /Report=Books.rpt", "Error: Can't convert 'Fly' to a Utility.ReportHelperAction")]
-		[InlineData("/Action=Export /Report=None.rpt", "Can't process report, Report file [None.rpt] missing.")]
-		[InlineData("/Action=Export /Report=Books.rpt /ReportParams=[From:2020-01-01;Pages:3]", "Can't set param [Pages] with value '3', Invalid Param [Pages]")]
-		[InlineData("/Action=Export /Report=Books.rpt /ReportParams=[From:2020-01-01;MaxPrice:cheap]", "Can't convert to either Long or Double.")]
-		[InlineData("/Action=Export /Report=Books.rpt /ReportParams=[MaxPrice:25]", "Missing parameter value for [From].")]
-		public void FailuresExitWithErrorAndWriteNoOutput(string args, string error) {
+		[InlineData(null, "/Action=Fly /Report=Books.rpt", "Error: Can't convert 'Fly' to a Utility.ReportHelperAction")]
+		[InlineData(null, "/Action=Export /Report=None.rpt", "Can't process report, Report file [None.rpt] missing.")]
+		[InlineData(null, "/Action=Export /Report=Books.rpt /ReportParams=[From:2020-01-01;Pages:3]", "Can't set param [Pages] with value '3', Invalid Param [Pages]")]
+		[InlineData(null, "/Action=Export /Report=Books.rpt /ReportParams=[From:2020-01-01;MaxPrice:cheap]", "Can't convert to either Long or Double.")]
+		[InlineData(null, "/Action=Export /Report=Books.rpt /ReportParams=[MaxPrice:25]", "Missing parameter value for [From].")]
+		[InlineData(null, "/Action=Export /Report=Login.rpt /ReportParams=[From:2020-01-01]", "No credentials found for Server: [localhost], Database: [CompanyDB], User: [Fred].")]
+		[InlineData("/Password", "/Action=Export /Report=Login.rpt /ReportParams=[From:2020-01-01]", "Logon failed for [localhost/CompanyDB] as [Fred].")]
+		public void FailuresExitWithErrorAndWriteNoOutput(string savedPassword, string args, string error) {
+			if (savedPassword != null) {
+				Run("/Action=SavePassword", "/Server=localhost", "/Database=CompanyDB", "/User=Fred", savedPassword);
+			}
 			Assert.Equal(1, Run((args + " /Output=Out.pdf").Split(' ')));
 			Assert.Contains(error, Output);
 			Assert.False(File.Exists(Path.Combine(Dir, "Out.pdf")));
