@@ -66,6 +66,8 @@ namespace ReportHelper.Tests {
 		public void ExportWithInlineParameters() {
 			Assert.Equal(0, Run("/Action=Export", "/Report=Books.rpt", "/ReportParams=[From:2020-01-01;MaxPrice:25]", "/Output=Books.pdf"));
 			Assert.Equal("PortableDocFormat\nBooks\nBooks in stock\nBy year\nFrom = 01/01/2020 00:00:00\nMaxPrice = 25\n", Read("Books.pdf"));
+			Assert.Equal(0, Run("/Action=Export", "/Report=Books.rpt", "/ReportParams=[From:2020-01-01;MaxPrice:25]", "/Output=Books.csv"));
+			Assert.Equal("\"From\",\"01/01/2020 00:00:00\"\n\"MaxPrice\",\"25\"\n", Read("Books.csv"));
 		}
 
 		[Fact]

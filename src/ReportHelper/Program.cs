@@ -158,9 +158,8 @@ namespace ReportHelper {
 					}
 
 					Console.WriteLine("Exporting to [" + output + "]...");
-					// ExportToDisk takes only the format and path, so the CSV and HTML format
-					// options set above may not reach it.
-					rdoc.ExportToDisk(options.ExportFormatType, output);
+					// Export takes the destination, format and CSV or HTML options set above.
+					rdoc.Export();
 					Console.WriteLine("Export complete.");
 					break; // Success
 

@@ -80,21 +80,28 @@ namespace CrystalDecisions.CrystalReports.Engine {
 			field.HasCurrentValue = true;
 		}
 
-		public void ExportToDisk(ExportFormatType formatType, string fileName) {
-			File.WriteAllText(fileName, Render(formatType.ToString()));
+		/// <summary>
+		/// Exports as ExportOptions say: to its DiskFileName, in its format, with its CSV options.
+		/// </summary>
+		public void Export() {
+			File.WriteAllText(((DiskFileDestinationOptions)ExportOptions.DestinationOptions).DiskFileName, Render(ExportOptions.ExportFormatType.ToString(), ExportOptions.ExportFormatOptions as CharacterSeparatedValuesFormatOptions));
 		}
 
 		/// <summary>
-		/// The renderer is not rebuilt: every format gets the same plain text.
+		/// The renderer is not rebuilt: every format gets the same plain text, but CSV options leave out
+		/// the report's sections and give each parameter a row of fields in Delimiter, split by SeparatorText.
 		/// </summary>
-		internal string Render(string format) {
+		internal string Render(string format, CharacterSeparatedValuesFormatOptions csv = null) {
 			var main = ParameterFields.Where(p => p.ReportName == "").ToList();
 			var missing = main.FirstOrDefault(p => !p.IsOptionalPrompt && !p.HasCurrentValue);
 			if (missing != null) throw new Exception("Missing parameter value for [" + missing.Name + "].");
 			var text = new StringBuilder();
-			text.AppendLine(format).AppendLine(definition.Title).AppendLine(definition.Subject).AppendLine(definition.Comments);
+			if (csv == null) {
+				text.AppendLine(format).AppendLine(definition.Title).AppendLine(definition.Subject).AppendLine(definition.Comments);
+			}
 			foreach (var p in main) {
-				text.AppendLine(p.Name + " = " + Convert.ToString(p.CurrentValue, CultureInfo.InvariantCulture));
+				var value = Convert.ToString(p.CurrentValue, CultureInfo.InvariantCulture);
+				text.AppendLine(csv == null ? p.Name + " = " + value : csv.Delimiter + p.Name + csv.Delimiter + csv.SeparatorText + csv.Delimiter + value + csv.Delimiter);
 			}
 			return text.ToString();
 		}
