@@ -68,6 +68,7 @@ namespace ReportHelper {
 				return 1;
 			}
 
+			ReportDocument rdoc = null;
 			try {
 				Console.WriteLine("Initializing...");
 
@@ -97,7 +98,7 @@ namespace ReportHelper {
 					if (string.IsNullOrEmpty(output)) throw new ArgumentException("No destination file specified.");
 
 					ReportInfo reportInfoExport;
-					var rdoc = loadReport(report, reportParams, out reportInfoExport);
+					rdoc = loadReport(report, reportParams, out reportInfoExport);
 					// Loading records login and parameter problems in InitError rather than
 					// throwing, so the export must stop here before the output file is created.
 					if (reportInfoExport.InitError != null) throw new Exception(reportInfoExport.InitError);  // Don't create or write if there are exceptions
@@ -167,7 +168,7 @@ namespace ReportHelper {
 					if (string.IsNullOrEmpty(output)) throw new ArgumentException("No destination printer specified.");
 
 					ReportInfo reportInfoPrint;
-					var rdocPrint = loadReport(report, reportParams, out reportInfoPrint);
+					rdoc = loadReport(report, reportParams, out reportInfoPrint);
 					if (reportInfoPrint.InitError != null) throw new Exception(reportInfoPrint.InitError);  // Don't create or write if there are exceptions
 					Console.WriteLine("Printing to [" + output + "]...");
 
@@ -176,7 +177,7 @@ namespace ReportHelper {
 					};
 					// Printing goes through the report client document's print controller, with
 					// the printer chosen by name from /Output.
-					rdocPrint.ReportClientDocument.PrintOutputController.PrintReport(p);
+					rdoc.ReportClientDocument.PrintOutputController.PrintReport(p);
 					Console.WriteLine("Print complete.");
 					break; // Success
 
@@ -187,7 +188,7 @@ namespace ReportHelper {
 					ReportInfo r;
 					// Unlike Export and Print, problems with credentials or parameters only warn
 					// here, so the parameter list can still be described.
-					loadReport(report, reportParams, out r);
+					rdoc = loadReport(report, reportParams, out r);
 					if (r.InitError != null) {
 						Console.WriteLine("Warning: " + r.InitError); // Continue
 					}
@@ -222,6 +223,7 @@ namespace ReportHelper {
 			} finally {
 				// Runs on both success and failure paths, after the return value is already
 				// decided.
+				rdoc?.Close();
 				Console.WriteLine("Closing.");
 			}
 		}
@@ -278,6 +280,7 @@ namespace ReportHelper {
 				rdoc.Load(reportFile);
 				Console.WriteLine("Loaded: " + reportFile);
 			} catch (Exception ex) {
+				rdoc.Close();
 				raiseCrystalException("Can't Load Crystal Report", ex);
 			}
 

@@ -87,6 +87,11 @@ namespace CrystalDecisions.CrystalReports.Engine {
 			File.WriteAllText(((DiskFileDestinationOptions)ExportOptions.DestinationOptions).DiskFileName, Render(ExportOptions.ExportFormatType.ToString(), ExportOptions.ExportFormatOptions as CharacterSeparatedValuesFormatOptions));
 		}
 
+		/// <summary>Releases the report definition.</summary>
+		public void Close() {
+			definition = null;
+		}
+
 		/// <summary>
 		/// The renderer is not rebuilt: every format gets the same plain text, but CSV options leave out
 		/// the report's sections and give each parameter a row of fields in Delimiter, split by SeparatorText.
