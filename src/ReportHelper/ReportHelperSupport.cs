@@ -43,7 +43,7 @@ namespace ReportHelper {
 		}
 
 		public static T GetEnumOrFail<T>(string input) where T : Enum {
-			// Always gettig a T and failing hard if it isn't.
+			// Always getting a T and failing hard if it isn't.
 			if (string.IsNullOrEmpty(input)) throw new ArgumentNullException();
 			try {
 				return (T)Enum.Parse(typeof(T), input, true);
@@ -68,16 +68,15 @@ namespace ReportHelper {
 			var valueList = new List<T>();
 			var valueMap = new Dictionary<T, string>();
 			int maxValueLength = 0;
-			// Assumes int-backed enums where every member carries a Description attribute; a
-			// member without one throws here.
-			foreach (int ia in Enum.GetValues(typeof(T))) {
-				var ta = (T)Enum.Parse(typeof(T), ia.ToString());
-				var syName = ta.ToString();
-				var syDescs = (DescriptionAttribute[])ta.GetType().GetField(syName).GetCustomAttributes(typeof(DescriptionAttribute), false);
-				valueList.Add(ta);
-				valueMap.Add(ta, syDescs[0].Description);
-				if (syName.Length > maxValueLength) {
-					maxValueLength = syName.Length;
+			// Assumes every member carries a Description attribute; a member without one throws
+			// here.
+			foreach (T value in Enum.GetValues(typeof(T))) {
+				var name = value.ToString();
+				var descriptions = (DescriptionAttribute[])typeof(T).GetField(name).GetCustomAttributes(typeof(DescriptionAttribute), false);
+				valueList.Add(value);
+				valueMap.Add(value, descriptions[0].Description);
+				if (name.Length > maxValueLength) {
+					maxValueLength = name.Length;
 				}
 			}
 			var sb = new StringBuilder();
@@ -109,8 +108,8 @@ namespace ReportHelper {
 			return string.Join(", ", options);
 		}
 
-		internal static T GetAssemblyAttribute<T>(this Assembly ass) where T : Attribute {
-			var attributes = ass.GetCustomAttributes(typeof(T), false);
+		internal static T GetAssemblyAttribute<T>(this Assembly assembly) where T : Attribute {
+			var attributes = assembly.GetCustomAttributes(typeof(T), false);
 			if (attributes == null || attributes.Length == 0) {
 				return null;
 			}
