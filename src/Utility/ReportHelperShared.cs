@@ -66,8 +66,7 @@ namespace Utility
                 // inside a name or value.
                 var delim1 = ":";
                 var delim2 = ";";
-                var args = "\"[" + string.Join(delim2, paramValues.Select(p => p.Name + delim1 + p.Value).ToArray()) + "]\"";
-                return args;
+                return "\"[" + string.Join(delim2, paramValues.Select(p => p.Name + delim1 + p.Value).ToArray()) + "]\"";
             }
             // Returns null when a reserved character is present, rather than escaping it.
             return null;
